@@ -1,0 +1,7 @@
+/// <summary>
+/// Null is the zero value, so an unset field reads as Null.
+/// </summary>
+public enum FillState
+{
+    Null, Begin, Move, End
+}

@@ -1,0 +1,9 @@
+/// <summary>
+/// Implicit values from zero; new kinds belong at the end.
+/// </summary>
+public enum SpecialFile
+{
+	FileAsset,
+	FileVersion,
+	FilePatchList
+}
