@@ -3,7 +3,7 @@ using DG.Tweening;
 using UnityEngine;
 using UnityEngine.UI;
 
-public class GamePlayUI : Singleton<GamePlayUI>
+public class GamePlayUI : MonoSingleton<GamePlayUI>
 {
     [SerializeField]
     private GameObject alertWindow;
@@ -40,7 +40,7 @@ public class GamePlayUI : Singleton<GamePlayUI>
         if (InputManager.Instance.canInput())
         {
             SoundController.Instance.PlaySe(SoundController.se_common_click);
-            Singleton<StackManager>.Instance.RestartGamePlay();
+            MonoSingleton<StackManager>.Instance.RestartGamePlay();
         }
     }
 
@@ -72,7 +72,7 @@ public class GamePlayUI : Singleton<GamePlayUI>
         if (InputManager.Instance.canInput())
         {
             SoundController.Instance.PlaySe(SoundController.se_common_click);
-            Singleton<StackManager>.Instance.RestartGamePlay();
+            MonoSingleton<StackManager>.Instance.RestartGamePlay();
             if (MonoSingleton<AdsManager>.Instance.IsTimeToAD(AdsManager.GameAdType.Full))
             {
                 MonoSingleton<AdsManager>.Instance.RegisterEventFullScreen();
@@ -94,13 +94,13 @@ public class GamePlayUI : Singleton<GamePlayUI>
         // rescue.
         if (GameController.gameMode == GameMode.TIMED || GameController.gameMode == GameMode.CHALLENGE)
         {
-            Singleton<GamePlay>.Instance.timeSlider.PauseTimer();
+            MonoSingleton<GamePlay>.Instance.timeSlider.PauseTimer();
         }
         // Waits out the alert (0.5 s + 1.2 s = 1.7 s) so Rescue appears only after the alert
         // hides.
         yield return StartCoroutine(DelayDisplayAlert());
-        string screenName = Singleton<GameController>.Instance.GetRealPrefabName("Rescue");
-        Singleton<StackManager>.Instance.SpawnUIScreen(screenName);
+        string screenName = MonoSingleton<GameController>.Instance.GetRealPrefabName("Rescue");
+        MonoSingleton<StackManager>.Instance.SpawnUIScreen(screenName);
     }
 
     public void DisplayAlert()
@@ -126,8 +126,8 @@ public class GamePlayUI : Singleton<GamePlayUI>
     private IEnumerator DelayShowGameOver(float delay)
     {
         yield return new WaitForSeconds(delay);
-        string screenName = Singleton<GameController>.Instance.GetRealPrefabName("GameOver");
-        GameObject go = Singleton<StackManager>.Instance.SpawnUIScreen(screenName);
+        string screenName = MonoSingleton<GameController>.Instance.GetRealPrefabName("GameOver");
+        GameObject go = MonoSingleton<StackManager>.Instance.SpawnUIScreen(screenName);
         go.GetComponent<GameOver>().SetLevelScore(FindObjectOfType<ScoreManager>().GetScore(), 10);
 
         // Reward video takes priority; the interstitial is only tried when the video is not due,
@@ -169,8 +169,17 @@ public class GamePlayUI : Singleton<GamePlayUI>
         });
     }
 
+    /// <summary>
+    /// Shows the board (true) or the menu over it (false); the close button goes with the menu.
+    /// </summary>
     public void DisplayBoard(bool state)
     {
-      
+        isMenuDisplay = !state;
+        boardTran.gameObject.SetActive(state);
+        menuTran.gameObject.SetActive(!state);
+        menucg.DOFade(state ? 0 : 1, 0.3f);
+        menucg.blocksRaycasts = !state;
+        closecg.DOFade(state ? 0 : 1, 0.3f);
+        closecg.blocksRaycasts = !state;
     }
 }

@@ -1,0 +1,155 @@
+// Stand-in for the Unity engine's object model: Object, GameObject, Component, Behaviour, MonoBehaviour.
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.Linq;
+
+namespace UnityEngine
+{
+    public partial class Object
+    {
+        static int nextId;
+        readonly int id = ++nextId;
+        internal bool destroyed;
+        string _name;
+        public virtual string name { get => _name; set => _name = value; }
+        public int GetInstanceID() => id;
+
+        // Unity's null: a destroyed object compares equal to null.
+        public static bool operator ==(Object a, Object b)
+        {
+            bool an = a is null || a.destroyed, bn = b is null || b.destroyed;
+            return an || bn ? an && bn : ReferenceEquals(a, b);
+        }
+        public static bool operator !=(Object a, Object b) => !(a == b);
+        public static implicit operator bool(Object o) => o != null;
+        public override bool Equals(object o) => ReferenceEquals(this, o);
+        public override int GetHashCode() => id;
+        public override string ToString() => name;
+
+        public static T Instantiate<T>(T original) where T : Object => (T)Engine.Instantiate(original, null, true);
+        public static T Instantiate<T>(T original, Transform parent) where T : Object => (T)Engine.Instantiate(original, parent, false);
+        public static Object Instantiate(Object original) => Engine.Instantiate(original, null, true);
+        public static void Destroy(Object obj) => Engine.Destroy(obj);
+        public static void Destroy(Object obj, float delay) => Engine.Destroy(obj);
+        public static void DestroyImmediate(Object obj) => Engine.Destroy(obj);
+        public static void DontDestroyOnLoad(Object target)
+        {
+            var go = target as GameObject ?? (target as Component)?.gameObject;
+            go.transform.root.gameObject.kept = true;
+        }
+        public static T FindObjectOfType<T>() where T : Object => FindObjectsOfType<T>().FirstOrDefault();
+        public static T[] FindObjectsOfType<T>() where T : Object =>
+            Engine.all.Where(g => !g.destroyed && g.activeInHierarchy).SelectMany(g => g.components).OfType<T>().ToArray();
+    }
+
+    public sealed partial class GameObject : Object
+    {
+        internal List<Component> components = new List<Component>();
+        internal bool asset, kept;
+        bool _activeSelf = true;
+        public string tag = "Untagged";
+        public int layer;
+
+        public GameObject() : this("New Game Object") { }
+        public GameObject(string name, params Type[] components)
+        {
+            this.name = name;
+            asset = Engine.assetMode;
+            if (!asset) Engine.all.Add(this);
+            Attach(Array.IndexOf(components, typeof(RectTransform)) >= 0 ? new RectTransform() : new Transform());
+            foreach (var t in components)
+                if (!typeof(Transform).IsAssignableFrom(t)) AddComponent(t);
+        }
+
+        public Transform transform => (Transform)components[0];
+        public GameObject gameObject => this;
+        public bool activeSelf => _activeSelf;
+        public bool activeInHierarchy => _activeSelf && !destroyed && (transform.parent == null || transform.parent.gameObject.activeInHierarchy);
+        public bool active { get => activeInHierarchy; set => SetActive(value); }
+        public bool CompareTag(string _tag) => tag == _tag;
+
+        public void SetActive(bool value)
+        {
+            if (_activeSelf == value) return;
+            _activeSelf = value;
+            if (value) Engine.AwakeTree(this);
+        }
+
+        internal void SetActiveSilently(bool value) { _activeSelf = value; }
+
+        internal void Attach(Component c)
+        {
+            c.gameObject = this;
+            components.Add(c);
+        }
+
+        public Component AddComponent(Type type)
+        {
+            if (type == typeof(RectTransform))
+            {
+                if (transform is RectTransform) return transform;
+                var rt = new RectTransform();
+                rt.CopyFrom(transform);
+                rt.gameObject = this;
+                components[0] = rt;
+                return rt;
+            }
+            var c = (Component)Activator.CreateInstance(type, true);
+            Attach(c);
+            Engine.Added(c);
+            return c;
+        }
+        public T AddComponent<T>() where T : Component => (T)AddComponent(typeof(T));
+        public Component GetComponent(Type type) => components.FirstOrDefault(c => type.IsInstanceOfType(c) && !c.destroyed);
+        public T GetComponent<T>() => components.Where(c => !c.destroyed).OfType<T>().FirstOrDefault();
+        public T[] GetComponents<T>() => components.Where(c => !c.destroyed).OfType<T>().ToArray();
+        public T GetComponentInChildren<T>() => transform.Tree().Select(t => t.gameObject.GetComponent<T>()).FirstOrDefault(c => c != null);
+        public T[] GetComponentsInChildren<T>(bool includeInactive = false) =>
+            transform.Tree().Where(t => includeInactive || t.gameObject.activeInHierarchy).SelectMany(t => t.gameObject.GetComponents<T>()).ToArray();
+
+        public static GameObject Find(string name) => Engine.Find(name);
+    }
+
+    public partial class Component : Object
+    {
+        [NonSerialized] internal bool awoken, started;
+        public GameObject gameObject { get; internal set; }
+        public Transform transform => gameObject.transform;
+        public override string name { get => gameObject.name; set => gameObject.name = value; }
+        public string tag { get => gameObject.tag; set => gameObject.tag = value; }
+        public bool CompareTag(string _tag) => gameObject.tag == _tag;
+        public Component GetComponent(Type type) => gameObject.GetComponent(type);
+        public T GetComponent<T>() => gameObject.GetComponent<T>();
+        public T[] GetComponents<T>() => gameObject.GetComponents<T>();
+        public T GetComponentInChildren<T>() => gameObject.GetComponentInChildren<T>();
+        public T[] GetComponentsInChildren<T>(bool includeInactive = false) => gameObject.GetComponentsInChildren<T>(includeInactive);
+    }
+
+    public class Behaviour : Component
+    {
+        public bool enabled = true;
+        public bool isActiveAndEnabled => enabled && gameObject.activeInHierarchy;
+    }
+
+    public class MonoBehaviour : Behaviour
+    {
+        public Coroutine StartCoroutine(IEnumerator routine) => Engine.StartRoutine(this, routine, null);
+        public Coroutine StartCoroutine(string methodName) =>
+            Engine.StartRoutine(this, (IEnumerator)Engine.Call(this, methodName), methodName);
+        public void StopCoroutine(string methodName) => Engine.StopRoutines(r => r.owner == this && r.name == methodName);
+        public void StopCoroutine(Coroutine routine) => Engine.StopRoutines(r => r == routine);
+        public void StopCoroutine(IEnumerator routine) => Engine.StopRoutines(r => r.stack.Contains(routine));
+        public void StopAllCoroutines() => Engine.StopRoutines(r => r.owner == this);
+        public void Invoke(string methodName, float time) => Engine.invokes.Add(new Engine.Pending(this, methodName, Time.time + time));
+        public void CancelInvoke() => Engine.invokes.RemoveAll(p => p.owner == this);
+        public void CancelInvoke(string methodName) => Engine.invokes.RemoveAll(p => p.owner == this && p.method == methodName);
+        public bool IsInvoking(string methodName) => Engine.invokes.Any(p => p.owner == this && p.method == methodName);
+    }
+
+    [AttributeUsage(AttributeTargets.Field)]
+    public class SerializeField : Attribute { }
+
+    [AttributeUsage(AttributeTargets.Class)]
+    public class RequireComponent : Attribute { public RequireComponent(Type t) { } }
+}
