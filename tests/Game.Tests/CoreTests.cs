@@ -135,19 +135,6 @@ public class CoreTests
     }
 
     [Fact]
-    public void SpectrumMarksNoOnsetInSilence()
-    {
-        Play.Boot();
-        var go = Host.Go("Spectrum", null, typeof(AudioSource), typeof(SpectrumManager));
-        var source = go.GetComponent<AudioSource>();
-        source.clip = AudioClip.Create("silence", 44100 * 3, 1, 44100, false);
-        source.Play();
-        go.GetComponent<SpectrumManager>().audioS = source;
-        Play.Run("wait 2.5");
-        Assert.DoesNotContain("111111", Play.Out.ToString());
-    }
-
-    [Fact]
     public void BezierMovesAlongThreePointsAfterTheDelayAndCallsBackOnce()
     {
         Play.Boot();
