@@ -7,7 +7,6 @@ using UnityEngine.SceneManagement;
 using Randomness = UnityEngine.Random;
 using DG.Tweening;
 using System.IO;
-using DG.Tweening.Plugins.Options;
 
 [Serializable]
 public class UnitJson
@@ -278,7 +277,7 @@ public class MapControl : MonoSingleton<MapControl>
 		{
 			vaild = true;
 		}
-		else
+		else if (units.Count > 0)
 		{
 			ulast = units[units.Count - 1];
 			distcol = _um.unitJson.n_col - ulast.unitJson.n_col;
