@@ -1,0 +1,4 @@
+public enum EHintBoxStyle
+{
+    eStyle_Normal
+}
