@@ -1,9 +1,10 @@
+using System.Collections;
 using UnityEngine;
 using UnityEngine.UI;
 using DG.Tweening;
 
 /// <summary>
-/// A short message box that fades in, stays a second and fades out.
+/// A short message box that fades in, stays a second and fades out; a new message restarts it.
 /// </summary>
 public class CommonHintDlg : MonoBehaviour
 {
@@ -19,11 +20,16 @@ public class CommonHintDlg : MonoBehaviour
     public void OpenHintBox(string _text, EHintBoxStyle _style, float _fadeIn, float _fadeOut)
     {
         hintText.text = _text;
+        StopAllCoroutines();
         cg.DOKill();
+        StartCoroutine(Fade(_fadeIn, _fadeOut));
+    }
+
+    private IEnumerator Fade(float _fadeIn, float _fadeOut)
+    {
         cg.alpha = 0;
-        Sequence sq = DOTween.Sequence();
-        sq.Append(cg.DOFade(1, _fadeIn));
-        sq.AppendInterval(1);
-        sq.Append(cg.DOFade(0, _fadeOut));
+        cg.DOFade(1, _fadeIn);
+        yield return new WaitForSeconds(_fadeIn + 1);
+        cg.DOFade(0, _fadeOut);
     }
 }
