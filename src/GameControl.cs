@@ -4,7 +4,6 @@ using System.Collections.Generic;
 using DG.Tweening;
 using UnityEngine;
 using UnityEngine.EventSystems;
-using UnityEngine.Rendering;
 
 /// <summary>
 /// Pairs a block value with the texture name and the texture loaded from Resources/images.
@@ -62,8 +61,8 @@ public class GameControl : MonoSingleton<GameControl>
         renderCamera.gameObject.active = false;
         // Unload clears the cached prefabs before PreLoad fills them again, so a reloaded scene
         // gets fresh references.
-        SingleTPool<GameObjPool2>.Instance.UnLoad();
-        SingleTPool<GameObjPool2>.Instance.PreLoad();
+        SimpleSingleton<GameObjPool2>.Instance.UnLoad();
+        SimpleSingleton<GameObjPool2>.Instance.PreLoad();
         LoadClip();
         virtualLinePos = virtualLine.position;
         // Parks the aim line far off screen until the first block has finished spawning.
@@ -132,7 +131,7 @@ public class GameControl : MonoSingleton<GameControl>
     /// </summary>
     private void CreatUnit()
     {
-        curUnit = SingleTPool<GameObjPool2>.Instance.New(unitName, unitParent);
+        curUnit = SimpleSingleton<GameObjPool2>.Instance.New(unitName, unitParent);
         curUnit.transform.localEulerAngles = Vector3.up*180f;
         curUnit.transform.position = basePoint.transform.position;
         curUnit.transform.localScale = Vector3.zero;
@@ -294,7 +293,7 @@ public class GameControl : MonoSingleton<GameControl>
             isGameOver = false;
             List<GameObject> gos = new List<GameObject>();
             // Copies the pool's list first, because Hide may change it during the loop.
-            gos.AddRange(SingleTPool<GameObjPool2>.Instance.GetUsingListByName("Unit"));
+            gos.AddRange(SimpleSingleton<GameObjPool2>.Instance.GetUsingListByName("Unit"));
             for (int i = 0; i < gos.Count; i++)
             {
                 var unit = gos[i].GetComponent<Unit>();

@@ -4,7 +4,7 @@ using UnityEngine.UI;
 using UnityEngine;
 using Object = UnityEngine.Object;
 
-public class GameObjPool2 : SingleTPool<GameObjPool2>
+public class GameObjPool2 : SimpleSingleton<GameObjPool2>
 {
     public Dictionary<string, List<GameObject>> poolDic = new Dictionary<string, List<GameObject>>();
     public Dictionary<string, List<GameObject>> UsingDic = new Dictionary<string, List<GameObject>>();

@@ -94,7 +94,7 @@ public class Unit : MonoBehaviour
         checkDead = false;
         connectList.Clear();
         rigidbody.isKinematic = true;
-        SingleTPool<GameObjPool2>.Instance.Store("Unit", gameObject);
+        SimpleSingleton<GameObjPool2>.Instance.Store("Unit", gameObject);
     }
 
     private int upPower = 7;
