@@ -74,6 +74,7 @@ namespace UnityEngine
             if (_activeSelf == value) return;
             _activeSelf = value;
             if (value) Engine.AwakeTree(this);
+            else Engine.StopRoutines(r => r.owner != null && !r.owner.gameObject.activeInHierarchy);
         }
 
         internal void SetActiveSilently(bool value) { _activeSelf = value; }
