@@ -92,10 +92,16 @@ namespace UnityEngine
                         now.Add(Pair(boxes[i].gameObject, boxes[j].gameObject));
             foreach (var p in now)
                 if (!touching.Contains(p))
-                    Collide("OnCollisionEnter", p);
+                {
+                    Collide("OnCollisionEnter", p.Item1, p.Item2);
+                    Collide("OnCollisionEnter", p.Item2, p.Item1);
+                }
             foreach (var p in touching)
                 if (!now.Contains(p))
-                    Collide("OnCollisionExit", p);
+                {
+                    Collide("OnCollisionExit", p.Item1, p.Item2);
+                    Collide("OnCollisionExit", p.Item2, p.Item1);
+                }
             touching = now;
         }
 
@@ -104,13 +110,11 @@ namespace UnityEngine
             return a.GetInstanceID() < b.GetInstanceID() ? (a, b) : (b, a);
         }
 
-        static void Collide(string message, (GameObject, GameObject) p)
+        // Inactive and destroyed objects get no messages.
+        static void Collide(string message, GameObject go, GameObject other)
         {
-            if (p.Item1 != null && p.Item2 != null)
-            {
-                Send(p.Item1, message, new Collision(p.Item2));
-                Send(p.Item2, message, new Collision(p.Item1));
-            }
+            if (go != null && other != null && go.activeInHierarchy)
+                Send(go, message, new Collision(other));
         }
 
         static bool Touch(Transform s, Transform t)
