@@ -23,7 +23,8 @@ public class MergeTests
 
     static void Flick(float wait) => Play.Run("down TouchPanel", "up TouchPanel", "wait " + wait);
 
-    // A block of another value placed in the lane, so a flicked block stops nearer than 3.6.
+    // A block of another value placed in the lane, so a flicked block stops nearer than 3.6. Values up to 4
+    // keep every spawn at 2.
     static GameObject Block(float x, float z, int value)
     {
         var go = SimpleSingleton<GameObjPool2>.Instance.New("Unit", Play.Find("Units").transform);
@@ -34,7 +35,7 @@ public class MergeTests
 
     static void EndRound()
     {
-        Block(0, 4f, 8);
+        Block(0, 4f, 4);
         Flick(1.2f);
     }
 
@@ -141,6 +142,7 @@ public class MergeTests
 
         EndRound();
         Play.Run("wait 0.6");
+        // MainCity is the path puzzle's scene (issue 4); an empty one stands in for it here.
         SceneManager.Register("MainCity", () => { });
         Play.Run("click Home", "wait 0.1");
         Assert.Equal("MainCity", SceneManager.GetActiveScene().name);
@@ -151,7 +153,7 @@ public class MergeTests
     {
         var control = StartMerge();
         MonoSingleton<AdsManager>.Instance.videoLoaded = true;
-        var far = Block(1, 8f, 16);
+        var far = Block(1, 8f, 4);
         EndRound();
         Assert.NotNull(Play.Get<ReliveView>());
         Assert.False(control.isRealGameOver);
