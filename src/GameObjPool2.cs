@@ -4,7 +4,7 @@ using UnityEngine.UI;
 using UnityEngine;
 using Object = UnityEngine.Object;
 
-public class GameObjPool2 : SingleTPool<GameObjPool2>
+public class GameObjPool2 : SimpleSingleton<GameObjPool2>
 {
     public Dictionary<string, List<GameObject>> poolDic = new Dictionary<string, List<GameObject>>();
     public Dictionary<string, List<GameObject>> UsingDic = new Dictionary<string, List<GameObject>>();
@@ -47,7 +47,7 @@ public class GameObjPool2 : SingleTPool<GameObjPool2>
         Resources.UnloadUnusedAssets();
     }
 
-    public GameObject InstanGameObj(string _name, Transform par)
+    public GameObject InstanGameObj(string _name, Transform par = null)
     {
         // A name with no prefab under Resources/Prefabs makes Load return null, and gj.name then
         // throws.
@@ -69,7 +69,7 @@ public class GameObjPool2 : SingleTPool<GameObjPool2>
     /// <summary>
     /// Caches the component per instance, so a reused object skips GetComponent.
     /// </summary>
-    public T New<T>(string str, Transform par) where T : Component
+    public T New<T>(string str, Transform par = null) where T : Component
     {
         temp = New(str, par);
         if (!objMonoDic.TryGetValue(temp, out mono))
@@ -85,7 +85,7 @@ public class GameObjPool2 : SingleTPool<GameObjPool2>
     /// Reuses the first idle instance or creates one, registers it as active, resets its local
     /// rotation and activates it.
     /// </summary>
-    public GameObject New(string str, Transform par)
+    public GameObject New(string str, Transform par = null)
     {
         GameObject go = null;
 
@@ -125,7 +125,7 @@ public class GameObjPool2 : SingleTPool<GameObjPool2>
     /// <param name="str"></param>
     /// <param name="par"></param>
     /// <returns></returns>
-    public GameObject NewNoStore(string str, Transform par)
+    public GameObject NewNoStore(string str, Transform par = null)
     {
         GameObject go = InstanGameObj(str, par);
         return go;

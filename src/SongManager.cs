@@ -352,7 +352,7 @@ public class SongManager : UIBase
             StartCoroutine("DelayTestBgm");
         }
 
-        GameObjPool.Instance.PreLoad();
+        GameObjPool2.Instance.PreLoad();
         curNotePlay = null;
 
         MemoryActionInMP3 = null;
@@ -371,7 +371,7 @@ public class SongManager : UIBase
         
         exteralParent = ParentRoot.FindParent(ParentRoot.RootType.ExteralParentRoot);
         exteralParent.position = Vector3.down * 10000;
-        GameObjPool.Instance.ReInitPool();
+        GameObjPool2.Instance.ReInitPool();
         Init();
         InitDynamicDetailAboutSong();
         #region 乐谱解析展示
@@ -452,19 +452,19 @@ public class SongManager : UIBase
     private void InitDynamicDetailAboutSong()
     {
         popParent = ParentRoot.FindParent(ParentRoot.RootType.PopParentRoot); 
-        attachTex = GameObjPool.Instance.New(AttachNoteTex); 
+        attachTex = GameObjPool2.Instance.New(AttachNoteTex); 
         MyTools.BindChild(OverCanvas, attachTex);
         // Shifting a pooled object one screen width to the right hides it without deactivating it.
         attachTex.transform.localPosition = Vector3.right * displayFrame.width; 
         if (mp3Pop == null)
         {
-            mp3Pop = GameObjPool.Instance.NewNoStore(PopTextSpecialImMp3).GetComponent<PopTextSpecial>();
+            mp3Pop = GameObjPool2.Instance.NewNoStore(PopTextSpecialImMp3).GetComponent<PopTextSpecial>();
             MyTools.BindChild(OverCanvas, mp3Pop.gameObject);
             mp3Pop.transform.localPosition = Vector3.up * 200;
             mp3Pop.CompleteActionInMp3();
         }
 
-        BackGround = GameObjPool.Instance.New(NoteBackImagePath);
+        BackGround = GameObjPool2.Instance.New(NoteBackImagePath);
         MyTools.BindChild(noteParent, BackGround);
         BackGround.SetActive(true);
         backNote.Reset();
@@ -714,7 +714,7 @@ public class SongManager : UIBase
         // Notes longer than one row use the long-note prefab. Shorter ones are raised to one row
         // below.
         _noteBar = ladius > 1 ? NoteLongImagePath : NoteImagePath;
-        curNotePlay = GameObjPool.Instance.New<NotePlay>(_noteBar);
+        curNotePlay = GameObjPool2.Instance.New<NotePlay>(_noteBar);
         MyTools.BindChild(noteParent, curNotePlay.gameObject);
         curNotePlay.idx_sidebyside = 0;
         curNotePlay.sideNP = null;
@@ -849,7 +849,7 @@ public class SongManager : UIBase
     {
         startNoteIdx = _id_idx;
         Debug.Log(startNoteIdx + "              ADDASSIST");
-        AssistNP = GameObjPool.Instance.New<NotePlay>(NoteImagePath);
+        AssistNP = GameObjPool2.Instance.New<NotePlay>(NoteImagePath);
         MyTools.BindChild(noteParent, AssistNP.gameObject);
         AssistNP.idx_sidebyside = 0;
         AssistNP.fatherNP = null;
@@ -1334,7 +1334,7 @@ public class SongManager : UIBase
             string[] list = new[] {LongEffPath, PopEffPath, StarEffectPath1, StarEffectPath2};
             foreach (var n in list)
             {
-                ParticleSystem ps = GameObjPool.Instance.New<ParticleSystem>(n);
+                ParticleSystem ps = GameObjPool2.Instance.New<ParticleSystem>(n);
                 MyTools.BindChild(noteParent, ps.gameObject);
                 ps.Play();
                 // Each effect plays for one frame so its first use later has no stall, then it
@@ -1342,7 +1342,7 @@ public class SongManager : UIBase
                 yield return null;
                 ps.Stop();
                 MoveToOtherPlace(ps.transform);
-                GameObjPool.Instance.Store(n, ps.gameObject);
+                GameObjPool2.Instance.Store(n, ps.gameObject);
             }
 
             yield return new WaitForSeconds(1f);

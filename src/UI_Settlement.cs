@@ -92,11 +92,11 @@ public class UI_Settlement : UIBase
 
         if (SimpleSingleton<SongRuntimeManager>.Instance.Method_Mp3 == true)
         {
-            SingleTPool<MusicPool>.Instance.SetDefaultOrigin(newsc.name, false);
+            SimpleSingleton<MusicPool>.Instance.SetDefaultOrigin(newsc.name, false);
         }
         else
         {
-            SingleTPool<MusicPool>.Instance.SetDefaultOrigin(SimpleSingleton<DataManager>.Instance.STD.OriginNoteStr, false);
+            SimpleSingleton<MusicPool>.Instance.SetDefaultOrigin(SimpleSingleton<DataManager>.Instance.STD.OriginNoteStr, false);
         }
         SimpleSingleton<GlobalManager>.Instance.sc_temp = newsc;
 
