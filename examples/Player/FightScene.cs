@@ -94,7 +94,7 @@ public static partial class Host
         sm.sbv = bottom.AddComponent<SongBottomView>();
         sm.sbv.nameText = Text("SongName", bottom.transform, "", 0, 120);
         sm.sbv.guideHint = Text("GuideHint", bottom.transform, "Tap the black tiles", 0, 60).gameObject;
-        var line = Img("MusicLine", notes.transform, 360, 0, 720, 6);
+        var line = Img("MusicLine", UI("MusicLineParent", notes.transform, 360, 0, 0, 0).transform, 0, 0, 720, 6);
         Group(line);
         sm.MusicLine = (RectTransform)line.transform;
 
