@@ -66,7 +66,6 @@ namespace UnityEngine
         public void PlayOneShot(AudioClip _clip) => Debug.Log("play " + _clip?.name);
         public void Stop() { isPlaying = false; time = 0; }
         public void Pause() => isPlaying = false;
-        public void UnPause() => isPlaying = true;
 
         void Update()
         {

@@ -4,14 +4,10 @@ using System.Linq;
 
 namespace UnityEngine.EventSystems
 {
-    public class BaseEventData { }
-
-    public class PointerEventData : BaseEventData
+    public class PointerEventData
     {
         public Vector2 position;
         public Vector2 delta;
-        public int pointerId;
-        public GameObject pointerPress;
     }
 
     public interface IEventSystemHandler { }
@@ -63,7 +59,7 @@ namespace UnityEngine.EventSystems
         {
             var target = Handler<T>(go);
             if (target == null) return;
-            var data = new PointerEventData { position = position, delta = delta, pointerPress = press };
+            var data = new PointerEventData { position = position, delta = delta };
             foreach (var h in target.GetComponents<T>()) call(h, data);
         }
 

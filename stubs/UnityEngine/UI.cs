@@ -21,7 +21,7 @@ namespace UnityEngine
         public int width, height;
     }
 
-    public enum TextureFormat { ARGB32, RGBA32, RGB24 }
+    public enum TextureFormat { ARGB32, RGBA32 }
 
     public partial class Texture2D : Texture
     {
@@ -122,22 +122,14 @@ namespace UnityEngine.U2D
 
 namespace UnityEngine.Events
 {
-    public delegate void UnityAction();
-    public delegate void UnityAction<T0>(T0 arg0);
-
     public class UnityEvent
     {
-        List<UnityAction> calls = new List<UnityAction>();
         // Listeners wired in a scene or prefab: a component's method by name, copied with the object.
         internal List<(Component target, string method, object[] args)> persistent = new List<(Component, string, object[])>();
-        public void AddListener(UnityAction call) => calls.Add(call);
-        public void RemoveListener(UnityAction call) => calls.Remove(call);
-        public void RemoveAllListeners() => calls.Clear();
         public void AddPersistentListener(Component target, string method, params object[] args) => persistent.Add((target, method, args));
         public void Invoke()
         {
             foreach (var p in persistent.ToArray()) Engine.Call(p.target, p.method, p.args);
-            foreach (var c in calls.ToArray()) c();
         }
     }
 }
@@ -147,14 +139,12 @@ namespace UnityEngine.UI
     public class Graphic : Behaviour
     {
         public Color color = Color.white;
-        public bool raycastTarget = true;
         public RectTransform rectTransform => transform as RectTransform;
     }
 
     public class Image : Graphic
     {
         public Sprite sprite;
-        public float fillAmount = 1;
     }
 
     public class RawImage : Graphic
@@ -165,7 +155,6 @@ namespace UnityEngine.UI
     public class Text : Graphic
     {
         public string text = "";
-        public int fontSize = 14;
     }
 
     public class Button : Behaviour, IPointerClickHandler
