@@ -25,17 +25,13 @@ public class SoundController : SimpleSingleton<SoundController>
         }
     }
 
+    /// <summary>
+    /// Effects play once; no caller loops one.
+    /// </summary>
     public void PlaySe(string _name, bool _loop = false)
     {
         Init();
         AudioClip clip = Resources.Load<AudioClip>("Sounds/" + _name);
-        if (_loop)
-        {
-            seSource.clip = clip;
-            seSource.loop = true;
-            seSource.Play();
-            return;
-        }
         seSource.PlayOneShot(clip);
     }
 

@@ -262,7 +262,6 @@ namespace UnityEngine
             var go = new GameObject(src.name, src.transform.GetType() == typeof(RectTransform) ? new[] { typeof(RectTransform) } : new Type[0]);
             go.SetActiveSilently(src.activeSelf);
             go.tag = src.tag;
-            go.layer = src.layer;
             map[src] = go;
             map[src.transform] = go.transform;
             foreach (var c in src.components.Skip(1))

@@ -29,7 +29,6 @@ namespace UnityEngine
 
         public static T Instantiate<T>(T original) where T : Object => (T)Engine.Instantiate(original, null, true);
         public static T Instantiate<T>(T original, Transform parent) where T : Object => (T)Engine.Instantiate(original, parent, false);
-        public static Object Instantiate(Object original) => Engine.Instantiate(original, null, true);
         public static void Destroy(Object obj) => Engine.Destroy(obj);
         public static void DontDestroyOnLoad(Object target)
         {
@@ -47,7 +46,6 @@ namespace UnityEngine
         internal bool asset, kept;
         bool _activeSelf = true;
         public string tag = "Untagged";
-        public int layer;
 
         public GameObject() : this("New Game Object") { }
         public GameObject(string name, params Type[] components)
@@ -85,22 +83,12 @@ namespace UnityEngine
 
         public Component AddComponent(Type type)
         {
-            if (type == typeof(RectTransform))
-            {
-                if (transform is RectTransform) return transform;
-                var rt = new RectTransform();
-                rt.CopyFrom(transform);
-                rt.gameObject = this;
-                components[0] = rt;
-                return rt;
-            }
             var c = (Component)Activator.CreateInstance(type, true);
             Attach(c);
             Engine.Added(c);
             return c;
         }
         public T AddComponent<T>() where T : Component => (T)AddComponent(typeof(T));
-        public Component GetComponent(Type type) => components.FirstOrDefault(c => type.IsInstanceOfType(c) && !c.destroyed);
         public T GetComponent<T>() => components.Where(c => !c.destroyed).OfType<T>().FirstOrDefault();
         public T[] GetComponents<T>() => components.Where(c => !c.destroyed).OfType<T>().ToArray();
     }
@@ -111,11 +99,7 @@ namespace UnityEngine
         public GameObject gameObject { get; internal set; }
         public Transform transform => gameObject.transform;
         public override string name { get => gameObject.name; set => gameObject.name = value; }
-        public string tag { get => gameObject.tag; set => gameObject.tag = value; }
-        public bool CompareTag(string _tag) => gameObject.tag == _tag;
-        public Component GetComponent(Type type) => gameObject.GetComponent(type);
         public T GetComponent<T>() => gameObject.GetComponent<T>();
-        public T[] GetComponents<T>() => gameObject.GetComponents<T>();
     }
 
     public class Behaviour : Component
@@ -130,8 +114,6 @@ namespace UnityEngine
         public Coroutine StartCoroutine(string methodName) =>
             Engine.StartRoutine(this, (IEnumerator)Engine.Call(this, methodName), methodName);
         public void StopCoroutine(string methodName) => Engine.StopRoutines(r => r.owner == this && r.name == methodName);
-        public void StopCoroutine(Coroutine routine) => Engine.StopRoutines(r => r == routine);
-        public void StopCoroutine(IEnumerator routine) => Engine.StopRoutines(r => r.stack.Contains(routine));
         public void StopAllCoroutines() => Engine.StopRoutines(r => r.owner == this);
         public void Invoke(string methodName, float time) => Engine.invokes.Add(new Engine.Pending(this, methodName, Time.time + time));
         public void CancelInvoke() => Engine.invokes.RemoveAll(p => p.owner == this);

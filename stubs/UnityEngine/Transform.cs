@@ -14,14 +14,6 @@ namespace UnityEngine
         [NonSerialized] Transform _parent;
         [NonSerialized] internal List<Transform> children = new List<Transform>();
 
-        internal void CopyFrom(Transform t)
-        {
-            localPosition = t.localPosition; localRotation = t.localRotation; localScale = t.localScale;
-            _parent = t._parent; children = t.children;
-            if (_parent != null) _parent.children[_parent.children.IndexOf(t)] = this;
-            foreach (var c in children) c._parent = this;
-        }
-
         public Transform parent { get => _parent; set => SetParent(value, true); }
         public Transform root => _parent == null ? this : _parent.root;
         public int childCount => children.Count;
@@ -87,6 +79,5 @@ namespace UnityEngine
             get => new Vector2(localPosition.x, localPosition.y);
             set => localPosition = new Vector3(value.x, value.y, localPosition.z);
         }
-        public Rect rect => new Rect(-sizeDelta.x / 2, -sizeDelta.y / 2, sizeDelta.x, sizeDelta.y);
     }
 }
