@@ -76,8 +76,9 @@ namespace UnityEngine.EventSystems
         public static void Down(GameObject go)
         {
             if (!Reachable(go)) return;
-            MoveTo(go, Vector2.zero);
+            // A new touch enters with its press already down.
             Input.pressed = true;
+            MoveTo(go, Vector2.zero);
             dragging = false;
             press = Handler<IPointerDownHandler>(go) ?? Handler<IPointerClickHandler>(go) ?? go;
             Send<IPointerDownHandler>(go, (h, d) => h.OnPointerDown(d));

@@ -69,6 +69,35 @@ public class PathTests
     }
 
     [Fact]
+    public void AStrokeBegunOnTheStartTileEndsThePage()
+    {
+        var mc = Open();
+        Pointer.Down(Tile(1).gameObject);
+        for (int s = 2; s <= 9; s++) Pointer.Drag(Tile(s).gameObject, Vector2.zero);
+        Pointer.Up(Tile(9).gameObject);
+        Play.Run("wait 4");
+        Assert.True(mc.GameEnd);
+        Assert.Equal(2, PlayerPrefs.GetInt("idxinLevel"));
+        Assert.Equal(10, DataManager.Instance.GoldCnt);
+    }
+
+    // Solo, then Next, from 1_1 through 7_30: every page of every chapter loads and is solved.
+    [Fact]
+    public void EveryPageOfEveryChapterLoadsAndItsSolutionEndsIt()
+    {
+        var mc = Open();
+        for (int level = 1; level <= mc.MaxLevel; level++)
+            for (int page = 1; page <= 30; page++)
+            {
+                Assert.Equal(level + " - " + page, mc.levelText.text);
+                Assert.True(mc.DisplaySolo());
+                while (!mc.GameEnd) Engine.Frame();
+                Play.Run("wait 2.3", "click NextBtn", "wait 0.9");
+            }
+        Assert.Equal(1, PlayerPrefs.GetInt("complete"));
+    }
+
+    [Fact]
     public void DisplaySoloTracesTheSolutionAndEndsThePage()
     {
         var mc = Open(1, 3);
