@@ -24,7 +24,7 @@ public class CsvConfigTables : SimpleSingleton<CsvConfigTables>
             SongConfig _sc = new SongConfig();
             _sc.id = int.Parse(_cells[0]);
             _sc.name = _cells[1];
-            _sc.bpm = int.Parse(_cells[2]);
+            _sc.bpm = float.Parse(_cells[2], System.Globalization.CultureInfo.InvariantCulture);
             _sc.musicformat = int.Parse(_cells[3]);
             _sc.lock_type = int.Parse(_cells[4]);
             SongCsvDic[_sc.id] = _sc;

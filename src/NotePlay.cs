@@ -110,17 +110,37 @@ public class NotePlay : MonoBehaviour
         idx_in_notes = ++SongManager.IndexInAllNotes;
     }
 
-    //the chart's last note: its tap ends a guide song or starts the next loop
+    //the chart's last note: its tap ends a guide song or starts the next loop; a tile already
+    //tapped does so as soon as it is marked
     public void ExteralInvokeFinish()
     {
         isFinal = true;
+        if (tapped)
+        {
+            Finish();
+        }
+    }
+
+    private void Finish()
+    {
+        SongManager _sm = SongManager.instance;
+        if (_sm.isInGuide)
+        {
+            _sm.GameOver(SongOverType.End);
+        }
+        else
+        {
+            _sm.EndLessAction(true);
+        }
     }
 
     private void Update()
     {
         SongManager _sm = SongManager.instance;
         DisplayFrame _df = SongManager.displayFrame;
-        if (_sm.SPE == SongPhase.PLAYING)
+        // Every tile finishes the fall of the frame in which the game ended, so the column keeps
+        // its rows.
+        if (_sm.SPE == SongPhase.PLAYING || _sm.theFrameOfGameOver == Time.frameCount)
         {
             rtran.anchoredPosition -= new Vector2(0, _sm.Speed * Time.deltaTime);
         }
@@ -177,14 +197,7 @@ public class NotePlay : MonoBehaviour
         _sm.CalcMP3Core(rtran.anchoredPosition.y);
         if (isFinal)
         {
-            if (_sm.isInGuide)
-            {
-                _sm.GameOver(SongOverType.End);
-            }
-            else
-            {
-                _sm.EndLessAction(true);
-            }
+            Finish();
         }
     }
 

@@ -7,7 +7,7 @@ public class SongConfig
 {
     public int id;
     public string name;
-    public int bpm;
+    public float bpm;
     public int musicformat;
     public int lock_type;
 }

@@ -1015,6 +1015,7 @@ public class SongManager : UIBase
         shakeOver = false;
         soType = _overType;
         SPE = SongPhase.OVER;
+        theFrameOfGameOver = Time.frameCount;
         SimpleSingleton<SongRuntimeManager>.Instance.BroadCastGameOver();
 
         if (soType != SongOverType.End)

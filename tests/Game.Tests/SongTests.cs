@@ -134,6 +134,42 @@ public class SongTests
         Assert.NotNull(Play.Find("UI_Settlement(Clone)"));
     }
 
+    // Each tile stands on the one before it.
+    static void AssertRowsStack()
+    {
+        var notes = Notes().Where(n => n.idx_in_notes > 0).ToArray();
+        Assert.True(notes.Length > 2);
+        for (int i = 1; i < notes.Length; i++) Assert.Equal(Y(notes[i - 1]) + notes[i - 1].sizeDelta.y, Y(notes[i]), 1);
+    }
+
+    [Fact]
+    public void AfterAMissedTileAndAReviveTheTilesAreStillOneRowApart()
+    {
+        var sm = Fight();
+        MonoSingleton<AdsManager>.Instance.videoLoaded = true;
+        Tap(Notes()[0]);
+        Until(() => sm.SPE == SongPhase.OVER, 2);
+        Play.Run("wait 1");
+        AssertRowsStack();
+        Play.Run("click ContinueBtn");
+        Tap(Note(1));
+        Play.Run("wait 0.2");
+        Assert.Equal(SongPhase.PLAYING, sm.SPE);
+        AssertRowsStack();
+    }
+
+    [Fact]
+    public void TheLastTileTappedBeforeItIsMarkedFinalStillEndsTheChart()
+    {
+        var sm = Fight();
+        Until(() =>
+        {
+            foreach (var n in Notes().Where(n => Y(n) < 900)) Tap(n);
+            return Play.Find("EndlessHintDlg(Clone)") != null;
+        });
+        Assert.Equal(SongPhase.PLAYING, sm.SPE);
+    }
+
     [Fact]
     public void FirstDeathBeforeTheGuidePlaysGuideSongsThenTheSongAgain()
     {
