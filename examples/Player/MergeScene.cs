@@ -57,7 +57,6 @@ public static partial class Host
         var go = Go("Unit", null, typeof(Rigidbody), typeof(MeshRenderer), typeof(Unit));
         go.tag = "unit";
         var rb = go.GetComponent<Rigidbody>();
-        rb.mass = 2f;
         rb.drag = 0.5f;
         go.GetComponent<Unit>().rigidbody = rb;
         return go;

@@ -88,6 +88,17 @@ public class MergeTests
         Assert.Equal(0.5f, merged.transform.position.y, 3);
     }
     [Fact]
+    public void AMergedBlockLandingOnAnEqualNeighbourMergesAgain()
+    {
+        StartMerge();
+        Block(0, 9.5f, 4);
+        Flick(1.2f);
+        Flick(2f);
+        Assert.Equal(4 + 8, Play.Get<UIControl2>().score);
+        Assert.Contains(Units, u => Skin(u) == "8");
+    }
+
+    [Fact]
     public void BlocksThatPartBeforeTheMergeDoNotMerge()
     {
         StartMerge();
