@@ -1,4 +1,3 @@
-using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.UI;
 
@@ -21,7 +20,6 @@ public class GameController : MonoSingleton<GameController>
 public class StackManager : MonoSingleton<StackManager>
 {
     public Transform screenParent;
-    private List<GameObject> screens = new List<GameObject>();
 
     private void Start()
     {
@@ -31,23 +29,16 @@ public class StackManager : MonoSingleton<StackManager>
 
     public GameObject SpawnUIScreen(string _name)
     {
-        GameObject go = Instantiate(Resources.Load<GameObject>("Screens/" + _name), screenParent);
-        screens.Add(go);
-        return go;
+        return Instantiate(Resources.Load<GameObject>("Screens/" + _name), screenParent);
     }
 
     /// <summary>
-    /// Closes the spawned screens and starts a new round: score cleared, timer running.
+    /// Starts a new round: HexCity afresh, with its screens closed, score cleared, timer running
+    /// and no coins counted.
     /// </summary>
     public void RestartGamePlay()
     {
-        foreach (GameObject go in screens)
-        {
-            Destroy(go);
-        }
-        screens.Clear();
-        FindObjectOfType<ScoreManager>().score = 0;
-        MonoSingleton<GamePlay>.Instance.timeSlider.isPaused = false;
+        SceneControl.instance.TransiteScene(SceneControl.HexCity);
     }
 }
 

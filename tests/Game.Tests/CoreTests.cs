@@ -26,18 +26,26 @@ public class CoreTests
     [Fact]
     public void ResetButtonsRestartPlayAndShowADueInterstitial()
     {
-        var ui = StartHex();
+        var ui = StartHex(500);
+        ui.AddCoin(1, Vector3.zero);
+        ui.AddCoin(1, Vector3.zero);
+        Play.Run("wait 0.5");
         ui.ShowGameOver(0);
         Play.Run("wait 0.1");
         Assert.NotNull(Play.Find("GameOver(Clone)"));
         Play.Get<ScoreManager>().score = 40;
-        Play.Run("click ResetGameBtn");
+        Play.Run("click ResetGameBtn", "wait 0.1");
         Assert.Null(Play.Find("GameOver(Clone)"));
         Assert.Equal(0, Play.Get<ScoreManager>().score);
 
         MonoSingleton<AdsManager>.Instance.adDue = true;
-        Play.Run("click MenuBtn", "click ResetBtn");
+        Play.Run("click MenuBtn", "click ResetBtn", "wait 0.1");
         Assert.Contains("ad: interstitial shown", Play.Out.ToString());
+
+        // The restart counts none of the coins that the game over saved.
+        Play.Get<GamePlayUI>().AddCoin(1, Vector3.zero);
+        Play.Run("wait 0.5", "click PauseBtn", "wait 0.1");
+        Assert.Equal(503, SimpleSingleton<DataManager>.Instance.GoldCnt);
     }
 
     [Fact]
