@@ -47,7 +47,7 @@ public class GameObjPool2 : SimpleSingleton<GameObjPool2>
         Resources.UnloadUnusedAssets();
     }
 
-    public GameObject InstanGameObj(string _name, Transform par = null)
+    public GameObject InstanGameObj(string _name, Transform par)
     {
         // A name with no prefab under Resources/Prefabs makes Load return null, and gj.name then
         // throws.

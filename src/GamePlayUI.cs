@@ -170,7 +170,8 @@ public class GamePlayUI : MonoSingleton<GamePlayUI>
     }
 
     /// <summary>
-    /// Shows the board (true) or the menu over it (false); the close button goes with the menu.
+    /// Shows the board (true), or hides it and shows the menu in its place (false); the close
+    /// button goes with the menu.
     /// </summary>
     public void DisplayBoard(bool state)
     {

@@ -1,9 +1,10 @@
 using UnityEngine;
 
 /// <summary>
-/// Values shared across scenes: progress in the path puzzle and the state of play.
+/// Values shared across scenes: progress in the path puzzle, the state of play and the song
+/// game's values.
 /// </summary>
-public partial class GlobalManager : SimpleSingleton<GlobalManager>
+public class GlobalManager : SimpleSingleton<GlobalManager>
 {
     public int level = 1;
     public int idxinLevel = 1;
@@ -29,4 +30,22 @@ public partial class GlobalManager : SimpleSingleton<GlobalManager>
         "环环相扣", "千回百转", "登堂入室", "游刃有余", "妙笔生花",
         "出神入化", "炉火纯青", "一气呵成", "登峰造极", "天下无双"
     };
+
+    //the song the Fight scene plays; set by a song choice
+    public SongConfig sc_temp;
+    public bool isAutoPlay;
+    //frames over which the fall speed is read as rows
+    public int ConstFrameCnt = 60;
+    //seconds by which the MP3 music starts before its note reaches the line
+    public float MusicDelayOffset;
+    //the reference canvas; canvas units per screen pixel (the screen is the reference size)
+    public Vector2 canvasValue = new Vector2(720, 1280);
+    public Vector2 scaleRateToScene = Vector2.one;
+    public Vector2 scaleRateToReference = Vector2.one;
+    public bool useEffect;
+
+    public bool isGuided(int _id)
+    {
+        return SimpleSingleton<DataManager>.Instance.GuideState(_id) > 0;
+    }
 }

@@ -11,13 +11,12 @@ public class UIManager : SimpleSingleton<UIManager>
     public GameObject Open(string _path, Transform _parent)
     {
         GameObject go;
-        if (!views.TryGetValue(_path, out go) || go == null)
+        if (!views.TryGetValue(_path, out go))
         {
             go = Object.Instantiate(Resources.Load<GameObject>(_path), _parent);
             views[_path] = go;
         }
         go.SetActive(true);
-        go.transform.SetAsLastSibling();
         return go;
     }
 
@@ -29,7 +28,7 @@ public class UIManager : SimpleSingleton<UIManager>
     public void Hide(string _path)
     {
         GameObject go;
-        if (views.TryGetValue(_path, out go) && go != null)
+        if (views.TryGetValue(_path, out go))
         {
             go.SetActive(false);
         }

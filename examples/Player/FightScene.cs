@@ -53,7 +53,7 @@ public static partial class Host
     static List<Sprite> Sprites(string name)
     {
         var list = new List<Sprite>();
-        for (int i = 0; i < 4; i++) list.Add(new Sprite { name = name + i, texture = new Texture2D(1, 1) });
+        for (int i = 0; i < 4; i++) list.Add(new Sprite { name = name + i });
         return list;
     }
 

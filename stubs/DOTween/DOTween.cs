@@ -91,8 +91,6 @@ namespace DG.Tweening
 
         public Sequence() { ease = Ease.Linear; }
 
-        internal override float Length => delay + end;
-
         public Sequence Append(Tween t)
         {
             DOTween.Nest(t);
@@ -270,7 +268,7 @@ namespace DG.Tweening
             return DOTween.To(target, duration, () => from = target.alpha, k => target.alpha = from + (endValue - from) * k);
         }
 
-        // From the current local position through the waypoints; CatmullRom bends through them.
+        // From the current local position, bending through the waypoints (CatmullRom).
         public static Tweener DOLocalPath(this Transform target, Vector3[] path, float duration, PathType pathType = PathType.Linear,
             PathMode pathMode = PathMode.Full3D, int resolution = 10, Color? gizmoColor = null)
         {
@@ -280,7 +278,6 @@ namespace DG.Tweening
                 int segs = points.Count - 1;
                 int i = Math.Min((int)(k * segs), segs - 1);
                 float u = k * segs - i;
-                if (pathType == PathType.Linear) return Vector3.LerpUnclamped(points[i], points[i + 1], u);
                 Vector3 p0 = points[Math.Max(i - 1, 0)], p1 = points[i], p2 = points[i + 1], p3 = points[Math.Min(i + 2, segs)];
                 return 0.5f * (2 * p1 + (p2 - p0) * u + (2 * p0 - 5 * p1 + 4 * p2 - p3) * u * u + (3 * p1 - p0 - 3 * p2 + p3) * u * u * u);
             };

@@ -66,7 +66,6 @@ namespace UnityEngine.EventSystems
         static void MoveTo(GameObject go, Vector2 offset)
         {
             position = (Vector2)go.transform.position + offset;
-            Input.mousePosition = position;
             if (hover == go) return;
             if (hover != null) Send<IPointerExitHandler>(hover, (h, d) => h.OnPointerExit(d));
             hover = go;

@@ -22,8 +22,6 @@ namespace UnityEngine
             return an || bn ? an && bn : ReferenceEquals(a, b);
         }
         public static bool operator !=(Object a, Object b) => !(a == b);
-        public static implicit operator bool(Object o) => o != null;
-        public override bool Equals(object o) => ReferenceEquals(this, o);
         public override int GetHashCode() => id;
         public override string ToString() => name;
 
@@ -47,7 +45,6 @@ namespace UnityEngine
         bool _activeSelf = true;
         public string tag = "Untagged";
 
-        public GameObject() : this("New Game Object") { }
         public GameObject(string name, params Type[] components)
         {
             this.name = name;
@@ -59,7 +56,6 @@ namespace UnityEngine
         }
 
         public Transform transform => (Transform)components[0];
-        public GameObject gameObject => this;
         public bool activeSelf => _activeSelf;
         public bool activeInHierarchy => _activeSelf && !destroyed && (transform.parent == null || transform.parent.gameObject.activeInHierarchy);
         public bool active { get => activeInHierarchy; set => SetActive(value); }
@@ -116,7 +112,6 @@ namespace UnityEngine
         public void StopCoroutine(string methodName) => Engine.StopRoutines(r => r.owner == this && r.name == methodName);
         public void StopAllCoroutines() => Engine.StopRoutines(r => r.owner == this);
         public void Invoke(string methodName, float time) => Engine.invokes.Add(new Engine.Pending(this, methodName, Time.time + time));
-        public void CancelInvoke() => Engine.invokes.RemoveAll(p => p.owner == this);
         public void CancelInvoke(string methodName) => Engine.invokes.RemoveAll(p => p.owner == this && p.method == methodName);
     }
 

@@ -27,13 +27,11 @@ namespace UnityEngine
         }
 
         public float drag;
-        public float mass = 1f;
-        public bool useGravity = true;
 
         public void AddForce(Vector3 force, ForceMode mode)
         {
             if (!isKinematic)
-                velocity += force / mass;
+                velocity += force;
         }
     }
 
@@ -78,8 +76,7 @@ namespace UnityEngine
                 var rb = c as Rigidbody;
                 if (rb == null || rb.isKinematic)
                     continue;
-                if (rb.useGravity)
-                    rb.velocity += Vector3.down * (Gravity * dt);
+                rb.velocity += Vector3.down * (Gravity * dt);
                 rb.velocity *= Mathf.Clamp01(1f - rb.drag * dt);
                 for (int a = 0; a < 3; a++)
                     Move(rb, a, Get(rb.velocity, a) * dt, boxes);

@@ -30,7 +30,6 @@ namespace UnityEngine
     {
         static HashSet<KeyCode> down = new HashSet<KeyCode>();
         public static bool multiTouchEnabled = true;
-        public static Vector3 mousePosition;
         internal static bool pressed;
         public static bool GetKeyDown(KeyCode key) => down.Contains(key);
         public static bool GetMouseButton(int button) => pressed;
@@ -107,7 +106,6 @@ namespace UnityEngine
     public class TextAsset : Object
     {
         public string text;
-        public byte[] bytes;
     }
 
     public static class Resources
@@ -137,7 +135,7 @@ namespace UnityEngine
             {
                 case ".png": o = Texture2D.FromPng(data); break;
                 case ".wav": o = AudioClip.FromWav(data); break;
-                default: o = new TextAsset { text = System.Text.Encoding.UTF8.GetString(data).TrimStart('\uFEFF'), bytes = data }; break;
+                default: o = new TextAsset { text = System.Text.Encoding.UTF8.GetString(data).TrimStart('\uFEFF') }; break;
             }
             o.name = Path.GetFileName(path);
             return loaded[path] = o;
@@ -158,7 +156,6 @@ namespace UnityEngine
     {
         public bool allowSceneActivation = true;
         public bool isDone;
-        public float progress => isDone ? 1 : 0.9f;
         internal string scene;
     }
 }

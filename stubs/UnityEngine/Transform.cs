@@ -35,13 +35,6 @@ namespace UnityEngine
             localScale = new Vector3(Div(scale.x, ps.x), Div(scale.y, ps.y), Div(scale.z, ps.z));
         }
 
-        public void SetAsLastSibling()
-        {
-            if (_parent == null) return;
-            _parent.children.Remove(this);
-            _parent.children.Add(this);
-        }
-
         static float Div(float a, float b) => b == 0 ? 0 : a / b;
 
         public Vector3 TransformPoint(Vector3 p)
@@ -68,7 +61,7 @@ namespace UnityEngine
             set => localRotation = _parent == null ? value : _parent.rotation.inverse * value;
         }
         public Vector3 lossyScale => _parent == null ? localScale : Vector3.Scale(_parent.lossyScale, localScale);
-        public Vector3 localEulerAngles { get => localRotation.eulerAngles; set => localRotation = Quaternion.Euler(value); }
+        public Vector3 localEulerAngles { set => localRotation = Quaternion.Euler(value); }
     }
 
     public partial class RectTransform : Transform

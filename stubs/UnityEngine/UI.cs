@@ -94,7 +94,6 @@ namespace UnityEngine
 
     public class Sprite : Object
     {
-        public Texture2D texture;
     }
 
     public class ParticleSystem : Component
@@ -116,7 +115,7 @@ namespace UnityEngine.U2D
     public class SpriteAtlas : Object
     {
         // Art is missing, so every sprite is a blank one of that name.
-        public Sprite GetSprite(string name) => new Sprite { name = name, texture = new Texture2D(1, 1) };
+        public Sprite GetSprite(string name) => new Sprite { name = name };
     }
 }
 
@@ -161,13 +160,12 @@ namespace UnityEngine.UI
     {
         public class ButtonClickedEvent : UnityEvent { }
         public ButtonClickedEvent onClick = new ButtonClickedEvent();
-        public bool interactable = true;
 
         public void OnPointerClick(PointerEventData eventData)
         {
             for (var t = transform; t != null; t = t.parent)
                 if (t.GetComponent<CanvasGroup>() is CanvasGroup g && !g.interactable) return;
-            if (interactable) onClick.Invoke();
+            onClick.Invoke();
         }
     }
 }

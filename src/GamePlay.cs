@@ -1,0 +1,6 @@
+using UnityEngine;
+
+public class GamePlay : MonoSingleton<GamePlay>
+{
+    public TimeSlider timeSlider;
+}

@@ -1,0 +1,11 @@
+using UnityEngine;
+
+public class TimeSlider : MonoBehaviour
+{
+    public bool isPaused;
+
+    public void PauseTimer()
+    {
+        isPaused = true;
+    }
+}
