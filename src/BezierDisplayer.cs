@@ -45,17 +45,24 @@ public class BezierDisplayer : MonoBehaviour
         {
             rate = 1;
         }
+        if (bezierPow == BezierPow.One)
+        {
+            tarPos = (1 - rate) * posList[0] + rate * posList[1];
+        }
         //2阶贝塞尔
-        if (bezierPow == BezierPow.Second)
+        else if (bezierPow == BezierPow.Second)
         {
             // Quadratic curve: starts at posList[0], ends at posList[2], pulled toward posList[1].
             // At rate 0.5 it is 0.25, 0.5 and 0.25 of the three points.
             tarPos = (1 - rate) * (1 - rate) * posList[0] + 2 * (1 - rate) * rate * posList[1] +
                      rate * rate * posList[2];
         }
+        else if (bezierPow == BezierPow.Third)
+        {
+            tarPos = (1 - rate) * (1 - rate) * (1 - rate) * posList[0] + 3 * (1 - rate) * (1 - rate) * rate * posList[1] +
+                     3 * (1 - rate) * rate * rate * posList[2] + rate * rate * rate * posList[3];
+        }
 
-        // Only the three-point path sets tarPos; two- or four-point paths keep the last value it
-        // held.
         transform.localPosition = tarPos;
         if (rate >= 1f)
         {

@@ -157,12 +157,12 @@ public class GameControl : MonoSingleton<GameControl>
     /// <summary>
     /// Picks a spawn value below the highest reached. Range's int upper bound is exclusive, so with
     /// maxValue 64 (index 5) the index drops to 3 and the result is 2, 4 or 8. While maxValue is 2
-    /// the index stays 0 and the spawn is always 2.
+    /// the index stays 0 and the spawn is always 2; above the top entry it counts as the top.
     /// </summary>
     private int GetRandomValue()
     {
         var about = textureAbouts.Find((TextureAbout element) => { return element.value == maxValue; });
-        int index = 0;
+        int index = textureAbouts.Count - 1;
         if (about != null)
         {
             index = textureAbouts.IndexOf(about);
@@ -340,8 +340,10 @@ public class GameControl : MonoSingleton<GameControl>
         int width = renderT.width;
         int height = renderT.height;
 
-        // A new texture is made on each game over; the results screen reads it from
-        // shortcutTexture.
+        // A new texture is made on each game over, the previous one destroyed; the results
+        // screen reads it from shortcutTexture.
+        if (shortcutTexture != null)
+            Destroy(shortcutTexture);
         shortcutTexture = new Texture2D(width,height, TextureFormat.ARGB32, false);
         RenderTexture.active = renderT;
         shortcutTexture.ReadPixels(new Rect(0, 0, width, height), 0, 0);
@@ -362,6 +364,7 @@ public class GameControl : MonoSingleton<GameControl>
        texture.Apply();
        
        byte[] bytes = texture.EncodeToPNG();
+       Destroy(texture);
        // Each capture overwrites the same file.
        System.IO.File.WriteAllBytes(Application.dataPath + "/1.png", bytes);
     }

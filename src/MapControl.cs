@@ -92,6 +92,7 @@ public class MapControl : MonoSingleton<MapControl>
 		tx.Apply();
 
 		byte[] fileData = tx.EncodeToPNG();
+		Destroy(tx);
 
 		//先将数据保存到文件中
 		File.WriteAllBytes(Application.dataPath + "/1.png", fileData);

@@ -163,6 +163,11 @@ public class SongModel
                                 }
                                 AddEmpty(_NoteModelList[i], oldChorusPos, _NoteModelList[i].VerseDur);
                                 dur -= _NoteModelList[i].VerseDur;
+                                noteIndex = i + 1;
+                            }
+                            if (noteIndex >= _NoteModelList.Count)
+                            {
+                                break;
                             }
 
                             continue;//下一音符，继续处理和声片段
@@ -255,6 +260,11 @@ public class SongModel
                                     }
                                     AddEmpty(_NoteModelList[i], oldChorusPos, _NoteModelList[i].VerseDur);//该音符大小小于该和声阶段剩余的，直接扩充全长
                                     dur -= _NoteModelList[i].VerseDur;
+                                    noteIndex = i + 1;
+                                }
+                                if (noteIndex >= _NoteModelList.Count)
+                                {
+                                    break;
                                 }
 
                                 continue;//下一音符，继续处理和声片段
@@ -352,8 +362,8 @@ public class SongModel
 
     /// <summary>
     /// Sets each note's start time once only; later calls do nothing even if _speed changes. Time
-    /// is the cumulative units × (2/baseBeats) × _single_height / _speed. Example: baseBeats 4, 8
-    /// units before the note, height 100, speed 50 gives 8×0.5×100/50 = 8.
+    /// is the earlier notes' units, each × (2/its chapter's baseBeats), × _single_height / _speed.
+    /// Example: baseBeats 4, 8 units before the note, height 100, speed 50 gives 8×0.5×100/50 = 8.
     /// </summary>
     public void RefreshNoteTime(float _speed, float _single_height)
     {
@@ -364,19 +374,19 @@ public class SongModel
 
         refresh = true;
 
-        int tempCnt = 0;
+        float tempCnt = 0;
         float tempTime = 0;
         foreach (var o in chapters)
         {
-            // tempCnt carries on across chapters, while the unit length changes per chapter.
-            // Earlier units are therefore rescaled by a later chapter's baseBeats.
+            // tempCnt carries on across chapters; each note's units count at its own chapter's
+            // unit length.
             tempTime = 1 / (o.baseBeats * 0.5f);
             foreach (var v in o.periods)
             {
                 foreach (var w in v.NoteModelList)
                 {
-                    w.time = tempCnt * tempTime * _single_height / _speed;
-                    tempCnt += w.VerseDur;
+                    w.time = tempCnt * _single_height / _speed;
+                    tempCnt += w.VerseDur * tempTime;
                 }
             }
         }

@@ -23,6 +23,7 @@ public class UI_FillSettlement : UIBase
         SimpleSingleton<GlobalManager>.Instance.GameStart = false;
         throuthCG.alpha = 0;
         normalCG.alpha = 1;
+        normalCG.blocksRaycasts = true;
         gameObject.SetActive(true);
         SetCG(1);
         MonoSingleton<AdsManager>.Instance.RegisterEventFullScreen(null, null);
@@ -30,10 +31,12 @@ public class UI_FillSettlement : UIBase
         if (_success)
         {
             MonoSingleton<UIControl>.Instance.RefreshCoins(1, 20);
+            NextBtn.alpha = 1;
+            NextBtn.blocksRaycasts = true;
         }
         else
         {
-            // A failed result disables Next.
+            // A failed result disables Next; a later success enables it again.
             NextBtn.alpha = 0.3f;
             NextBtn.blocksRaycasts = false;
         }

@@ -143,7 +143,7 @@ public class CoreTests
     }
 
     [Fact]
-    public void BezierMovesAlongThreePointsAfterTheDelayAndCallsBackOnce()
+    public void BezierMovesAlongTwoThreeOrFourPointsAfterTheDelayAndCallsBackOnce()
     {
         Play.Boot();
         var go = Host.Go("Mover", null, typeof(BezierDisplayer));
@@ -156,6 +156,14 @@ public class CoreTests
         Play.Run("wait 0.5");
         Assert.Equal(new Vector3(100, 0, 0), go.transform.localPosition);
         Assert.Equal(1, calls);
+        var bezier = go.GetComponent<BezierDisplayer>();
+        bezier.SetPath(new[] { new Vector3(100, 0, 0), Vector3.zero }, 0.5f, 0, null);
+        Play.Run("wait 0.25");
+        Assert.Equal(50, go.transform.localPosition.x, 0);
+        bezier.SetPath(new[] { Vector3.zero, new Vector3(0, 100, 0), new Vector3(100, 100, 0), new Vector3(100, 0, 0) }, 0.5f, 0, null);
+        Play.Run("wait 0.25");
+        Assert.Equal(50, go.transform.localPosition.x, 0);
+        Assert.Equal(75, go.transform.localPosition.y, 0);
     }
 
     [Fact]
@@ -204,7 +212,7 @@ public class CoreTests
     }
 
     [Fact]
-    public void SongModelCarriesHarmonyOverflowIntoTheNextNotesAsEmpty()
+    public void SongModelCarriesHarmonyOverflowAndTimesEachNoteByItsChapter()
     {
         var sm = JsonUtility.FromJson<SongModel>(
             "{\"chapters\":[{\"baseBeats\":8,\"periods\":[{\"main\":\"a[MM], (b&c)[M], d[MM]\",\"second\":\"e[MMN],(f&g)[LN]\"}]}]}");
@@ -218,6 +226,10 @@ public class CoreTests
         Assert.Equal(new[] { 2, 2 }, notes[1].ChorusLens);
         Assert.Equal(new[] { "empty" }, notes[2].ChorusNames);
         Assert.Equal("GJLM", SongModel.GetDurationStr(300));
+        sm = JsonUtility.FromJson<SongModel>("{\"chapters\":[{\"baseBeats\":8,\"periods\":[{\"main\":\"a[L]\",\"second\":\"\"}]}," +
+            "{\"baseBeats\":4,\"periods\":[{\"main\":\"b[L],c[L]\",\"second\":\"\"}]}]}");
+        sm.RefreshNoteTime(1, 1);
+        Assert.Equal(new[] { 0f, 2f, 6f }, sm.chapters.SelectMany(c => c.periods[0].NoteModelList).Select(n => n.time));
     }
 
     [Fact]

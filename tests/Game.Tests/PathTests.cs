@@ -150,6 +150,11 @@ public class PathTests
         Assert.Equal(1, st.throuthCG.alpha);
         st.Refresh(false);
         Assert.False(st.NextBtn.blocksRaycasts);
+        SimpleSingleton<GlobalManager>.Instance.idxinLevel = 29;
+        st.Refresh(true);
+        Assert.Equal(1, st.NextBtn.alpha);
+        Assert.True(st.NextBtn.blocksRaycasts && st.normalCG.blocksRaycasts);
+        SimpleSingleton<GlobalManager>.Instance.idxinLevel = 30;
         Play.Run("click SettleCloseBtn");
         Assert.Equal(0, st.GetComponent<CanvasGroup>().alpha);
         st.GoToNext();
