@@ -4,7 +4,7 @@ using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.UI;
 using UnityEngine.SceneManagement;
-using Randomness = UnityEngine.Random;
+using Random = UnityEngine.Random;
 using DG.Tweening;
 using System.IO;
 

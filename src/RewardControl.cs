@@ -1,6 +1,6 @@
 using UnityEngine;
 using System.Collections.Generic;
-using Randomness = UnityEngine.Random;
+using Random = UnityEngine.Random;
 using DG.Tweening;
 
 public class RewardControl : MonoSingleton<RewardControl>
@@ -38,7 +38,7 @@ public class RewardControl : MonoSingleton<RewardControl>
             GameObject go = (GameObject)(objectPool.GetObject());
             RewardObjs.Add(go);
             go.transform.localPosition = Vector3.zero;
-            Vector3 targetpos = Quaternion.AngleAxis(i * anglestack, Vector3.forward) * Vector3.right * (float)Randomness.Range(1, 4) * 80;
+            Vector3 targetpos = Quaternion.AngleAxis(i * anglestack, Vector3.forward) * Vector3.right * Random.Range(1, 4) * 80;
             Sequence mySequence = DOTween.Sequence();
             mySequence.Append(go.transform.DOLocalMove(targetpos, 0.3f).SetEase(Ease.OutCubic));
             mySequence.OnComplete(() =>
