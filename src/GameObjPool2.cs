@@ -26,8 +26,7 @@ public class GameObjPool2 : SimpleSingleton<GameObjPool2>
     {
         if (objDic.Count == 0)
         {
-            UnityEngine.Object gj;
-            gj = Resources.Load("Prefabs/Unit");
+            UnityEngine.Object gj = Resources.Load("Prefabs/Unit");
             objDic[gj.name] = gj as GameObject;
             poolDic[gj.name] = new List<GameObject>();
             UsingDic[gj.name] = new List<GameObject>();
@@ -53,13 +52,12 @@ public class GameObjPool2 : SimpleSingleton<GameObjPool2>
         // throws.
         if (!objDic.ContainsKey(_name))
         {
-            UnityEngine.Object gj;
-            gj = Resources.Load("Prefabs/" + _name);
+            UnityEngine.Object gj = Resources.Load("Prefabs/" + _name);
             // Keyed by the asset's own name, so the lookup below assumes it equals the requested
             // name.
             objDic[gj.name] = gj as GameObject;
         }
-        GameObject go = GameObject.Instantiate(objDic[_name]) as GameObject;
+        GameObject go = GameObject.Instantiate(objDic[_name]);
 
         go.transform.parent = par;
         go.name = _name;

@@ -363,10 +363,10 @@ public class MapControl : MonoSingleton<MapControl>
 		// Progress is saved here before the next button is shown.
 		MonoSingleton<MapControl>.Instance.SetNextMap();
 		yield return new WaitForSeconds(0.2f);
-        var map = parent.parent.DOLocalMoveY(400, 0.3f);
+        parent.parent.DOLocalMoveY(400, 0.3f);
         parent.parent.DOScale(0.6f, 0.3f);
 		NextBtn.transform.localScale = Vector3.one * 1.5f;
-        var next = NextBtn.DOLocalMoveY(-1400, 0.3f);
+        NextBtn.DOLocalMoveY(-1400, 0.3f);
         yield return new WaitForSeconds(0.3f);
         SoundController.Instance.PlaySe(SoundController.coincollect, false);
         yield return new WaitForSeconds(0.1f);

@@ -35,7 +35,7 @@ public class RewardControl : MonoSingleton<RewardControl>
         float anglestack = 360 / reward_cnt;
         for (int i = 0; i < reward_cnt; i++)
         {
-            GameObject go = (GameObject)(objectPool.GetObject());
+            GameObject go = objectPool.GetObject();
             RewardObjs.Add(go);
             go.transform.localPosition = Vector3.zero;
             Vector3 targetpos = Quaternion.AngleAxis(i * anglestack, Vector3.forward) * Vector3.right * Random.Range(1, 4) * 80;
@@ -82,7 +82,7 @@ public class RewardControl : MonoSingleton<RewardControl>
         for (int i = 0; i < reward_cnt; i++)
         {
             // If the list is empty new coins are taken from the pool.
-            var go = (RewardObjs.Count == 0)?(GameObject)(objectPool.GetObject()):RewardObjs[i];
+            var go = (RewardObjs.Count == 0)?objectPool.GetObject():RewardObjs[i];
 
             var param = new TweenParams()
                .SetSpeedBased()
@@ -102,7 +102,7 @@ public class RewardControl : MonoSingleton<RewardControl>
 
             // Speed based, so 2000 units per second, with each coin delayed 0.04 seconds more than
             // the one before.
-            var mytween = go.transform.DOLocalPath(path, 2000, PathType.CatmullRom, PathMode.TopDown2D, 10)
+            go.transform.DOLocalPath(path, 2000, PathType.CatmullRom, PathMode.TopDown2D, 10)
             .SetAs(param);
         }
     }

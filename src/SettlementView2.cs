@@ -25,8 +25,7 @@ public class SettlementView2 : MonoBehaviour
         bestText.text = val.ToString();
 
         // Null if no game-over snapshot was taken in this scene.
-        var tex = MonoSingleton<GameControl>.Instance.shortcutTexture;
-        shortcutIcon.texture = tex;
+        shortcutIcon.texture = MonoSingleton<GameControl>.Instance.shortcutTexture;
     }
 
     // Update is called once per frame

@@ -1138,7 +1138,6 @@ public class SongManager : UIBase
     public int RandomBornPos(int _delta)
     {
         int pos;
-        int realDelta = _delta;
         // _delta 3 also accepts a lane distance of 1, and _delta 1 or 2 accepts only that exact
         // distance. When _delta is 0, any lane different from the previous one is accepted.
         int _halfDelta = _delta / 3;
@@ -1151,12 +1150,12 @@ public class SongManager : UIBase
 
             if (pos != lastposs[posIdx])
             {
-                if (realDelta == 0)
+                if (_delta == 0)
                 {
                     break;
                 }
                 int d = Mathf.Abs(pos - lastposs[posIdx]);
-                if (d == realDelta || d == _halfDelta)
+                if (d == _delta || d == _halfDelta)
                 {
                     break;
                 }

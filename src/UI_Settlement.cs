@@ -193,7 +193,6 @@ public class UI_Settlement : UIBase
         if (data != null)
         {
             besttemp = data.maxCore;
-            int temprewardcnt=data.rewardCnt;
         }
          
         SimpleSingleton<DataManager>.Instance.SyncSongData(sc, _starcnt, _core, false); 
