@@ -710,10 +710,10 @@ public class SongManager : UIBase
         SongModel.NoteModel senseNoteModel = null;
         SongModel.NoteModel NM_self = VerseNullAction(noteIdx, NoteModelList);
 
-        var ladius = NM_self.VerseDur * inv_baseDur;
+        var rowLen = NM_self.VerseDur * inv_baseDur;
         // Notes longer than one row use the long-note prefab. Shorter ones are raised to one row
         // below.
-        _noteBar = ladius > 1 ? NoteLongImagePath : NoteImagePath;
+        _noteBar = rowLen > 1 ? NoteLongImagePath : NoteImagePath;
         curNotePlay = GameObjPool2.Instance.New<NotePlay>(_noteBar);
         MyTools.BindChild(noteParent, curNotePlay.gameObject);
         curNotePlay.idx_sidebyside = 0;
@@ -730,7 +730,7 @@ public class SongManager : UIBase
             // the pair's parent as preNote. Otherwise the pairing is cancelled.
             if (last.idx_sidebyside == 1)
             {
-                if (ladius < 1 && !NM_self.isVerseNull)
+                if (rowLen < 1 && !NM_self.isVerseNull)
                 {
                     curNotePlay.idx_sidebyside = 2;
                     curNotePlay.sideNP = last;
@@ -765,7 +765,7 @@ public class SongManager : UIBase
         }
 
         //创建滑动判定框
-        if (ladius < 1f)
+        if (rowLen < 1f)
         {
             if (last == null || last.idx_sidebyside != 1)
             {
@@ -776,11 +776,11 @@ public class SongManager : UIBase
                 }
             }
 
-            ladius = 1f;
+            rowLen = 1f;
         }
 
         // The row count is rounded up. For example, 2.3 rows gives a tile 3 rows tall.
-        int secondOpera = Mathf.CeilToInt(ladius); //超出一行的块数
+        int rows = Mathf.CeilToInt(rowLen); //超出一行的块数
 
 
         //出生高度设定
@@ -835,10 +835,10 @@ public class SongManager : UIBase
             _bornY);
 
 
-        curNotePlay.UniqueAction(ladius <= 1);
+        curNotePlay.UniqueAction(rowLen <= 1);
         curNotePlay.Reset(NM_self, senseNoteModel,
-            new Vector2(spriteWidth, spriteHeight * secondOpera),
-            preNote, secondOpera);
+            new Vector2(spriteWidth, spriteHeight * rows),
+            preNote, rows);
         curNotePlay.OnlyOnceAction();
         curNotePlay.Record();
         // guideAfter applies only to the first note displayed after the guide ends.

@@ -24,7 +24,7 @@ public class UI_Settlement : UIBase
     public GameObject NextBtn;
 
     public RectTransform BtnBg;
-    Vector2 oldBtnBgSizeDelta;
+    Vector2 oldBtnBgPos;
     public LocalizationText Nametex;
     public Text Coretex;
     public Text Besttex;
@@ -175,10 +175,9 @@ public class UI_Settlement : UIBase
         BestCanvasG.alpha = 0;
         RewardCanvasG.alpha = 0;
 
-        // Holds the button panel's anchored position, despite the name. PopBtnAction slides it
-        // back there from -900.
-        oldBtnBgSizeDelta = BtnBg.anchoredPosition;
-        BtnBg.anchoredPosition = new Vector2(oldBtnBgSizeDelta.x, -900);
+        // Holds the button panel's anchored position; PopBtnAction slides it back there from -900.
+        oldBtnBgPos = BtnBg.anchoredPosition;
+        BtnBg.anchoredPosition = new Vector2(oldBtnBgPos.x, -900);
         prefabParent.localScale = Vector3.zero;
          
         starCtl.SpecialEffect(_starcnt);
@@ -221,7 +220,7 @@ public class UI_Settlement : UIBase
 
     public void PopBtnAction()
     {
-        DOTween.Sequence().Join(BtnBg.DOAnchorPosY(oldBtnBgSizeDelta.y, 0.3f, true));
+        DOTween.Sequence().Join(BtnBg.DOAnchorPosY(oldBtnBgPos.y, 0.3f, true));
         MonoSingleton<NavigationManager>.Instance.SetLocalView(NavigationManager.LocalView.Settlement, () =>
         {
             OnBackAction(gameObject);
