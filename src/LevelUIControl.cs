@@ -43,8 +43,8 @@ public class LevelUIControl : MonoSingleton<LevelUIControl>
         cg.blocksRaycasts = true;
         totalLevelTran.gameObject.SetActive(false);
         secondLevelTran.gameObject.SetActive(true);
-        SimpleSingleton<LoadManager>.Instance.LoadSeed(secondLevels, secondLevelGrid, 30, secondLevelPrefab, true);
-        for (int i= 0;i < 30; i++)
+        SimpleSingleton<LoadManager>.Instance.LoadSeed(secondLevels, secondLevelGrid, SimpleSingleton<GlobalManager>.Instance.maxidxinLevel, secondLevelPrefab, true);
+        for (int i= 0;i < SimpleSingleton<GlobalManager>.Instance.maxidxinLevel; i++)
 		{
             Sprite spr = null;
             // Chapters 1 to 6 take page sprites from atlas, later ones from atlas7; names follow

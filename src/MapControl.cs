@@ -389,14 +389,14 @@ public class MapControl : MonoSingleton<MapControl>
         curIdxInLevel++;
         // Page 30 moves to page 1 of the next chapter; after the last chapter it stays on its
         // final page and counts as fully passed.
-        if (curIdxInLevel > 30)
+        if (curIdxInLevel > SimpleSingleton<GlobalManager>.Instance.maxidxinLevel)
         {
             curLevel++;
             curIdxInLevel = 1;
             if (curLevel > maxLevel)
             {
                 curLevel --;
-                curIdxInLevel = 30;
+                curIdxInLevel = SimpleSingleton<GlobalManager>.Instance.maxidxinLevel;
                 totalPassed = true;
             }
         }

@@ -15,7 +15,7 @@ public class RewardControl : MonoSingleton<RewardControl>
     public ObjectPool objectPool;
     void Start()
     {
-        objectPool = new ObjectPool(Coin.gameObject, 8, transform, ObjectPool.PoolBehaviour.GameObject);
+        objectPool = new ObjectPool(Coin.gameObject, reward_cnt, transform, ObjectPool.PoolBehaviour.GameObject);
     }
 
     void Update()
