@@ -448,7 +448,7 @@ public class SongModel
 
         if (duration == 1)
         {
-            duration -= 4;
+            duration -= 1;
             result += "O";
         }
         return result;
